@@ -98,7 +98,7 @@ public class Multi_Spawn_Controller : MonoBehaviour
             Destroy(block);
         }
 
-        SpawnBlocked();
+        SpawnBlocked?.Invoke();
 
         block = Instantiate(blocks[Random.Range(0, blocks.Length)], new Vector2(0f, -17.35f), Quaternion.identity);
     }

@@ -6,6 +6,7 @@ public partial class Multi_Touch_System_K : MonoBehaviour
     /// Finger ids of the two tracked touches. A value of -1 means no finger is bound yet.
     /// </summary>
     int fid1,fid2;
+    Vector2 pos1, pos2, pos3, pos4;
     bool firsttap, secondtap, secondtapUp;
     void Start()
     {

@@ -40,8 +40,8 @@ public class Play : NetworkManager
             {
                 Debug.Log("Matches Found");
                 // Always joins the first listed match. The last-but-one argument is the request
-                // domain, and matchmaking only pairs requests in the same domain.
-                NetworkManager.singleton.matchMaker.JoinMatch(matches[0].networkId, "", "", "", 0, 1, OnMatchJoined);
+                // domain, 0 as in play(): matchmaking only pairs requests in the same domain.
+                NetworkManager.singleton.matchMaker.JoinMatch(matches[0].networkId, "", "", "", 0, 0, OnMatchJoined);
             }
             else
             {
@@ -49,7 +49,7 @@ public class Play : NetworkManager
                 Debug.Log("Creating Match");
                 // When no match is found, this creates an advertised two-player match with no
                 // password.
-                NetworkManager.singleton.matchMaker.CreateMatch("Match", (UInt32)2, true, "", "", "", 0, 1, OnMatchCreate);
+                NetworkManager.singleton.matchMaker.CreateMatch("Match", (UInt32)2, true, "", "", "", 0, 0, OnMatchCreate);
             }
         }
         else

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class AimingVikingsPlayerOne : AimingVikingsPlayer
+{
+    public static AimingVikingsPlayerOne Instance;
+
+    private void Awake()
+    {
+        Instance = this;
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using UnityEngine.Networking;
+
+public class AimingVikingsPlayerOne_Net : NetworkBehaviour
+{
+    public GameObject spear_bullet;
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class AimingVikingsPlayerTwo : AimingVikingsPlayer
+{
+    public static AimingVikingsPlayerTwo Instance;
+
+    private void Awake()
+    {
+        Instance = this;
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PlayerInventory : MonoBehaviour
+{
+    public static int current_axe_id;
+}
