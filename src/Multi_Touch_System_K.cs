@@ -60,9 +60,9 @@ public partial class Multi_Touch_System_K : MonoBehaviour
                     {
                         if (AimingVikingsPlayerOne.Instance.is_Dead)
                         {
-                            // A return leaves Update entirely, so later touches in this frame are
-                            // not processed.
-                            return;
+                            // A continue skips only this touch; later touches in this frame are
+                            // still processed.
+                            continue;
                         }
                         if (AimingVikingsPlayerOne.Instance.isAiming == false)
                         {
@@ -74,7 +74,7 @@ public partial class Multi_Touch_System_K : MonoBehaviour
                     {
                         if (AimingVikingsPlayerTwo.Instance.is_Dead)
                         {
-                            return;
+                            continue;
                         }
                         if (AimingVikingsPlayerTwo.Instance.isAiming == false)
                         {
@@ -94,12 +94,12 @@ public partial class Multi_Touch_System_K : MonoBehaviour
                     {
                         if (AimingVikingsPlayerOne.Instance.is_Dead)
                         {
-                            return;
+                            continue;
                         }
                         if (AimingVikingsPlayerOne.Instance.isAiming == false)
                         {
                             // Only an aim begun on touch-down can be steered or released.
-                            return;
+                            continue;
                         }
                         AimingVikingsPlayerOne.Instance.RotateAimingBlog(pos1, pos2);
                     }
@@ -107,11 +107,11 @@ public partial class Multi_Touch_System_K : MonoBehaviour
                     {
                         if (AimingVikingsPlayerTwo.Instance.is_Dead)
                         {
-                            return;
+                            continue;
                         }
                         if (AimingVikingsPlayerTwo.Instance.isAiming == false)
                         {
-                            return;
+                            continue;
                         }
                         AimingVikingsPlayerTwo.Instance.RotateAimingBlog(pos1, pos2);
                     }
@@ -122,11 +122,11 @@ public partial class Multi_Touch_System_K : MonoBehaviour
                     {
                         if (AimingVikingsPlayerOne.Instance.is_Dead)
                         {
-                            return;
+                            continue;
                         }
                         if (AimingVikingsPlayerOne.Instance.isAiming == false)
                         {
-                            return;
+                            continue;
                         }
                         // Clearing isAiming before launching means one drag throws only once.
                         AimingVikingsPlayerOne.Instance.isAiming = false;
@@ -136,11 +136,11 @@ public partial class Multi_Touch_System_K : MonoBehaviour
                     {
                         if (AimingVikingsPlayerTwo.Instance.is_Dead)
                         {
-                            return;
+                            continue;
                         }
                         if (AimingVikingsPlayerTwo.Instance.isAiming == false)
                         {
-                            return;
+                            continue;
                         }
                         AimingVikingsPlayerTwo.Instance.isAiming = false;
                         AimingVikingsPlayerTwo.Instance.LaunchSpear();
@@ -165,7 +165,7 @@ public partial class Multi_Touch_System_K : MonoBehaviour
                     {
                         if (AimingVikingsPlayerOne.Instance.is_Dead)
                         {
-                            return;
+                            continue;
                         }
                         if (AimingVikingsPlayerOne.Instance.isAiming == false)
                         {
@@ -177,7 +177,7 @@ public partial class Multi_Touch_System_K : MonoBehaviour
                     {
                         if (AimingVikingsPlayerTwo.Instance.is_Dead)
                         {
-                            return;
+                            continue;
                         }
                         if (AimingVikingsPlayerTwo.Instance.isAiming == false)
                         {
@@ -194,11 +194,11 @@ public partial class Multi_Touch_System_K : MonoBehaviour
                     {
                         if (AimingVikingsPlayerOne.Instance.is_Dead)
                         {
-                            return;
+                            continue;
                         }
                         if (AimingVikingsPlayerOne.Instance.isAiming == false)
                         {
-                            return;
+                            continue;
                         }
                         AimingVikingsPlayerOne.Instance.RotateAimingBlog(pos3, pos4);
                     }
@@ -206,11 +206,11 @@ public partial class Multi_Touch_System_K : MonoBehaviour
                     {
                         if (AimingVikingsPlayerTwo.Instance.is_Dead)
                         {
-                            return;
+                            continue;
                         }
                         if (AimingVikingsPlayerTwo.Instance.isAiming == false)
                         {
-                            return;
+                            continue;
                         }
                         AimingVikingsPlayerTwo.Instance.RotateAimingBlog(pos3, pos4);
                     }
@@ -221,11 +221,11 @@ public partial class Multi_Touch_System_K : MonoBehaviour
                     {
                         if (AimingVikingsPlayerOne.Instance.is_Dead)
                         {
-                            return;
+                            continue;
                         }
                         if (AimingVikingsPlayerOne.Instance.isAiming == false)
                         {
-                            return;
+                            continue;
                         }
                         AimingVikingsPlayerOne.Instance.isAiming = false;
                         AimingVikingsPlayerOne.Instance.LaunchSpear();
@@ -234,11 +234,11 @@ public partial class Multi_Touch_System_K : MonoBehaviour
                     {
                         if (AimingVikingsPlayerTwo.Instance.is_Dead)
                         {
-                            return;
+                            continue;
                         }
                         if (AimingVikingsPlayerTwo.Instance.isAiming == false)
                         {
-                            return;
+                            continue;
                         }
                         AimingVikingsPlayerTwo.Instance.isAiming = false;
                         AimingVikingsPlayerTwo.Instance.LaunchSpear();

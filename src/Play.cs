@@ -118,11 +118,11 @@ public class Play : NetworkManager
 
     void OnConnect()
     {
-        if (Network.isServer)
+        if (NetworkServer.active)
         {
             Debug.Log("You are Server");
         }
-        else if (Network.isClient)
+        else if (NetworkClient.active)
         {
             Debug.Log("You are Client");
         }
@@ -138,11 +138,11 @@ public class Play : NetworkManager
     /// </summary>
     public void OnMatchJoined()
     {
-        if (Network.isServer)
+        if (NetworkServer.active)
         {
             Debug.Log("OnMatchJoined are Server");
         }
-        else if (Network.isClient)
+        else if (NetworkClient.active)
         {
             Debug.Log("OnMatchJoined are Client");
         }

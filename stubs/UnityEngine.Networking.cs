@@ -5,15 +5,6 @@ using System.Linq;
 using UnityEngine.Networking;
 using UnityEngine.Networking.Match;
 
-namespace UnityEngine
-{
-    public static class Network
-    {
-        public static bool isServer => NetworkManager.singleton?.hosting == true;
-        public static bool isClient => NetworkManager.singleton?.connection != null;
-    }
-}
-
 namespace UnityEngine.Networking
 {
     public class NetworkWriter { }
@@ -77,8 +68,14 @@ namespace UnityEngine.Networking
         public virtual void OnClientConnect(NetworkConnection conn) { }
     }
 
+    public static class NetworkClient
+    {
+        public static bool active => NetworkManager.singleton?.connection != null;
+    }
+
     public static class NetworkServer
     {
+        public static bool active => NetworkManager.singleton?.hosting == true;
         public static bool Listen(MatchInfo matchInfo, int listenPort) => true;
 
         public static bool AddPlayerForConnection(NetworkConnection conn, GameObject player, short playerControllerId)

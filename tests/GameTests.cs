@@ -154,6 +154,15 @@ public class TouchTests
     }
 
     [Fact]
+    public void AFingerDraggingTowardAnIdlePlayerLeavesTheOtherFingersThrow()
+    {
+        Frames.Touch((0, TouchPhase.Began, 300, 540), (1, TouchPhase.Began, 200, 540));
+        Frames.Touch((0, TouchPhase.Moved, 400, 540), (1, TouchPhase.Moved, 100, 560));
+        Frames.Touch((0, TouchPhase.Moved, 450, 540), (1, TouchPhase.Ended, 100, 560));
+        Assert.Single(Object.FindObjectsOfType<Rigidbody2D>());
+    }
+
+    [Fact]
     public void TouchesAreIgnoredWhilePausedAndForADeadPlayer()
     {
         PauseGame.instance.isPaused = true;
