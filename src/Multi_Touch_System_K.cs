@@ -50,10 +50,9 @@ public partial class Multi_Touch_System_K : MonoBehaviour
                 {
                     // Clearing pos2.x means that, until a Moved event arrives, the release is
                     // compared against x 0 rather than a stale drag point.
-                    pos1 = new Vector2(0, pos1.y);
-                    pos2 = new Vector2(0, pos2.y);
-                    Vector3 tmp = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
-                    pos1 = new Vector2(tmp.x, tmp.y);
+                    pos1.x = 0;
+                    pos2.x = 0;
+                    pos1 = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
                     // The screen half where the touch begins picks who starts aiming: world x
                     // below 0 is player one, above 0 is player two, exactly 0 is neither.
                     if (pos1.x < 0)
@@ -85,8 +84,7 @@ public partial class Multi_Touch_System_K : MonoBehaviour
                 }
                 if (Input.GetTouch(i).phase == TouchPhase.Moved)
                 {
-                    Vector3 tmp = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
-                    pos2 = new Vector2(tmp.x, tmp.y);
+                    pos2 = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
                     // During the drag the direction, not the start half, picks the player.
                     // Dragging left steers player one and dragging right steers player two; no
                     // horizontal change does nothing.
@@ -157,10 +155,9 @@ public partial class Multi_Touch_System_K : MonoBehaviour
                 // once without sharing points.
                 if (Input.GetTouch(i).phase == TouchPhase.Began)
                 {
-                    pos3 = new Vector2(0, pos3.y);
-                    pos4 = new Vector2(0, pos4.y);
-                    Vector3 tmp = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
-                    pos3 = new Vector2(tmp.x, tmp.y);
+                    pos3.x = 0;
+                    pos4.x = 0;
+                    pos3 = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
                     if (pos3.x < 0)
                     {
                         if (AimingVikingsPlayerOne.Instance.is_Dead)
@@ -188,8 +185,7 @@ public partial class Multi_Touch_System_K : MonoBehaviour
                 }
                 if (Input.GetTouch(i).phase == TouchPhase.Moved)
                 {
-                    Vector3 tmp = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
-                    pos4 = new Vector2(tmp.x, tmp.y);
+                    pos4 = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
                     if (pos3.x > pos4.x)
                     {
                         if (AimingVikingsPlayerOne.Instance.is_Dead)
