@@ -49,7 +49,7 @@ public class Play : NetworkManager
                 Debug.Log("Creating Match");
                 // When no match is found, this creates an advertised two-player match with no
                 // password.
-                NetworkManager.singleton.matchMaker.CreateMatch("Match", (UInt32)2, true, "", "", "", 0, 0, OnMatchCreate);
+                NetworkManager.singleton.matchMaker.CreateMatch("Match", 2, true, "", "", "", 0, 0, OnMatchCreate);
             }
         }
         else
@@ -64,8 +64,7 @@ public class Play : NetworkManager
         {
             Debug.Log("Match Joined");
 
-            MatchInfo hostInfo = matchInfo;
-            NetworkManager.singleton.StartClient(hostInfo);
+            NetworkManager.singleton.StartClient(matchInfo);
             OnConnect();
         }
         else
@@ -80,9 +79,8 @@ public class Play : NetworkManager
         {
             Debug.Log("Match Created");
 
-            MatchInfo hostInfo = matchInfo;
-            NetworkServer.Listen(hostInfo, 9000);
-            NetworkManager.singleton.StartHost(hostInfo);
+            NetworkServer.Listen(matchInfo, 9000);
+            NetworkManager.singleton.StartHost(matchInfo);
             OnConnect();
         }
         else
