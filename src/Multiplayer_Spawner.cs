@@ -19,8 +19,7 @@ public class Multiplayer_Spawner : NetworkBehaviour
     /// </summary>
     public override bool OnSerialize(NetworkWriter writer, bool forceAll)
     {
-        bool wroteSyncVar = false;
-        return wroteSyncVar;
+        return false;
     }
     public override void OnDeserialize(NetworkReader reader, bool initialState)
     {
